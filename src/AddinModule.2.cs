@@ -64,6 +64,8 @@ namespace Velrorex {
             this.adxRibbonButton4 = new AddinExpress.MSO.ADXRibbonButton(this.components);
             this.adxOutlookEvents.ExplorerInlineResponse += new AddinExpress.MSO.ADXOlExplorerInlineResponse_EventHandler(this.adxOutlookEvents_ExplorerInlineResponse);
             this.adxOutlookEvents.ExplorerInlineResponseClose += new System.EventHandler(this.adxOutlookEvents_ExplorerInlineResponseClose);
+            this.adxOutlookEvents.ExplorerSelectionChange += delegate { this.CurrentExplorer_Event(); };
+            this.adxOutlookEvents.ExplorerFolderSwitch += delegate { this.CurrentExplorer_Event(); };
             this.Composewindowplugins.Controls.Add(this.adxRibbonGroup1);
             this.Composewindowplugins.Id = "adxRibbonTab_6b095688f46e4b448d321c977a1c3317";
             this.Composewindowplugins.IdMso = "TabNewMailMessage";

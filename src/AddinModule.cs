@@ -39,6 +39,7 @@ namespace Velrorex {
         private string TLLanguage;
         private bool doing_setup;
         private bool inline_replies_active;
+        private bool unhandled_exceptions_hooked;
 
         public AddinModule()
         {
@@ -110,6 +111,25 @@ namespace Velrorex {
                 afterLogin();
         }
 
+
+        /// <summary>
+        /// Runs on AddinInitialize and on AddinStartupComplete: reads the host's version, hooks the
+        /// error report to unhandled exceptions once, and logs in again with stored credentials.
+        /// </summary>
+        private void onOutlookStart(object sender, EventArgs e)
+        {
+            Version = Convert.ToString(OutlookApp.Version);
+            isOutlook2010OrOlrder = int.Parse(Version.Split('.')[0]) <= 14;
+
+            if (!unhandled_exceptions_hooked)
+            {
+                AppDomain.CurrentDomain.UnhandledException += OnDispatcherUnhandledException;
+                unhandled_exceptions_hooked = true;
+            }
+
+            if (Velrorex.Velrorex_helper_classes.UserManager.areCredentialsStored())
+                afterLogin();
+        }
 
         public static string getVersion()
         {

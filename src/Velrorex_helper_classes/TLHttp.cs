@@ -18,6 +18,7 @@ namespace Velrorex.Velrorex_helper_classes
 
         public static void init()
         {
+            baseURL = Environment.GetEnvironmentVariable("VELROREX_URL") ?? baseURL;
 
             // This allows up to 20 parallel connections per host. Expect100Continue off sends the
             // body at once, without waiting for a 100-Continue reply.

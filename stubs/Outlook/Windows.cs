@@ -53,7 +53,7 @@ namespace OutlookStandIn
 
         private ToolStripItem RibbonItem(ToolStripItem item, ADXRibbonButton button)
         {
-            item.Text = button.Caption;
+            item.Text = button.Caption.Replace("&", "&&");
             item.Name = button.Id;
             item.Click += delegate { Host.Callback(button.Click); };
             return item;

@@ -28,14 +28,11 @@ namespace Velrorex
         }
 
         /// <summary>
-        /// Passes a button's action to the add-in module. The forms manager sets AddinModule after
-        /// the form is constructed; a click before that does nothing.
+        /// Passes a button's action to the add-in module.
         /// </summary>
         private void runAction(string action)
         {
             Breadcrumbs.addCrumb("reading pane button: " + action);
-            if (AddinModule == null)
-                return;
             ((AddinModule)AddinModule).ReadingPaneMail(action);
         }
 

@@ -2,13 +2,14 @@ namespace Velrorex
 {
     /// <summary>
     /// Asks which Velrorex user a new ticket or task is for. The list and its handling come from
-    /// AskRelatedObject; only the texts differ.
+    /// AskRelatedObject; only the prompt differs.
     /// </summary>
     public partial class AskUser : AskRelatedObject
     {
         public AskUser()
         {
-            InitializeComponent();
+            Name = "AskUser";
+            labelPrompt.Text = "Assign to user:";
         }
     }
 }

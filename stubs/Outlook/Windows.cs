@@ -20,7 +20,7 @@ namespace OutlookStandIn
         protected HostWindow(Host host)
         {
             this.host = host;
-            Size = new Size(900, 640);
+            Size = new Size(1000, 640);
             Controls.Add(ribbon);
         }
 

@@ -40,6 +40,8 @@ namespace Velrorex.Tests
             server = new Server("http://127.0.0.1:" + port + "/", Path.Combine(Folder, "data.json"));
             server.Start();
             Environment.SetEnvironmentVariable("VELROREX_URL", server.Prefix);
+            // Mono's Reset leaves the stored values of settings that were not read yet.
+            UserManager.areCredentialsStored();
             UserManager.resetUserCredentials();
             OutlookStandIn.Program.Main(new[] { "--register", typeof(AddinModule).Assembly.Location });
             Application.Idle += AnswerDialog;

@@ -62,11 +62,7 @@ namespace VelrorexServer
 
         public string Prefix { get; }
 
-        public IReadOnlyList<User> Users { get { lock (gate) return data.Users.ToList(); } }
         public IReadOnlyList<Contact> Contacts { get { lock (gate) return data.Contacts.ToList(); } }
-        public IReadOnlyList<string> Unknown { get { lock (gate) return data.Unknown.ToList(); } }
-        public IReadOnlyList<Template> Templates { get { lock (gate) return data.Templates.ToList(); } }
-        public IReadOnlyList<Device> Devices { get { lock (gate) return devices.ToList(); } }
         public IReadOnlyList<TrackedMail> TrackedMails { get { lock (gate) return data.Tracked.ToList(); } }
         public IReadOnlyList<Ticket> Tickets { get { lock (gate) return data.Tickets.ToList(); } }
         public IReadOnlyList<TaskItem> Tasks { get { lock (gate) return data.Tasks.ToList(); } }
@@ -191,9 +187,7 @@ namespace VelrorexServer
         {
             var template = data.Templates.Find(t => t.Id.ToString() == c.Get("id"));
             if (template == null) return Text("error: unknown template", 404);
-            string first = SplitAddresses(c.Get("email")).FirstOrDefault() ?? "";
-            var contact = ContactByEmail(Address(first))
-                ?? data.Contacts.Find(x => Same(x.Name, Regex.Replace(first, "<.*>", "").Trim(' ', '"', '\'')));
+            var contact = ContactByEmail(Address(SplitAddresses(c.Get("email")).FirstOrDefault() ?? ""));
             string name = contact?.Name ?? "";
             string subject = (template.Subject ?? "").Replace("{name}", name);
             string content = (template.Content ?? "").Replace("{name}", WebUtility.HtmlEncode(name));

@@ -24,12 +24,12 @@ namespace Velrorex.Tests
         public void A_template_fills_subject_and_body_for_the_recipient_and_needs_a_recipient()
         {
             InspectorWindow compose = Compose("", "Draft");
-            RibbonItems(compose).OfType<System.Windows.Forms.ToolStripDropDownButton>().Single().DropDownItems[0].PerformClick();
+            GalleryItems(compose)[0].PerformClick();
             Assert.Equal(new[] { "Please fill in a recipient first." }, messages);
             Assert.Equal("Draft", compose.editor.mail.Subject);
 
             Type(compose, "To", "Jan Peeters <jan@client.test>");
-            RibbonItems(compose).OfType<System.Windows.Forms.ToolStripDropDownButton>().Single().DropDownItems[0].PerformClick();
+            GalleryItems(compose)[0].PerformClick();
 
             Assert.Equal("Welcome, Jan Peeters", Find(compose, "Subject").Text);
             Assert.Contains("Dear Jan Peeters,", Find(compose, "Body").Text);

@@ -136,9 +136,14 @@ namespace Velrorex.Tests
             RibbonItems(window).First(i => i.Text == text).PerformClick();
         }
 
+        protected static ToolStripItemCollection GalleryItems(HostWindow window)
+        {
+            return RibbonItems(window).OfType<ToolStripDropDownButton>().Single().DropDownItems;
+        }
+
         protected static List<string> Gallery(HostWindow window)
         {
-            return RibbonItems(window).OfType<ToolStripDropDownButton>().Single().DropDownItems.Cast<ToolStripItem>().Select(i => i.Text.Replace("&&", "&")).ToList();
+            return GalleryItems(window).Cast<ToolStripItem>().Select(i => i.Text.Replace("&&", "&")).ToList();
         }
 
         protected TLMailReadingPaneTop Pane { get { return AddinModule.activeReadingPane; } }

@@ -283,16 +283,24 @@ namespace Velrorex {
             // With the preview pane hidden there is no panel to update.
             if (!explorer.IsPaneVisible(Outlook.OlPane.olPreview))
             {
+                if (current_folder != null) Marshal.ReleaseComObject(current_folder);
+                Marshal.ReleaseComObject(explorer);
                 return;
             }
 
             if (inline_replies_active)
+            {
+                if (current_folder != null) Marshal.ReleaseComObject(current_folder);
+                Marshal.ReleaseComObject(explorer);
                 return;
+            }
 
             // Without stored credentials the panel stays hidden.
             if (!Velrorex.Velrorex_helper_classes.UserManager.areCredentialsStored())
             {
                 ReadingpaneTL.hideEntireWindow();
+                if (current_folder != null) Marshal.ReleaseComObject(current_folder);
+                Marshal.ReleaseComObject(explorer);
                 return;
             }
 
@@ -347,6 +355,7 @@ namespace Velrorex {
                 // references.
                 if (explorer != null) Marshal.ReleaseComObject(explorer);
                 if (obj != null) Marshal.ReleaseComObject(obj);
+                if (current_folder != null) Marshal.ReleaseComObject(current_folder);
             }
             // Non-mail items, an empty selection and errors all hide the panel.
             if (failed)

@@ -179,28 +179,36 @@ namespace Velrorex {
                 return;
             }
 
-            this.adxRibbonGallery1.Controls.Dispose();
-            this.adxRibbonGallery1.Controls.Clear();
-            this.adxRibbonGallery1.Controls.BeginUpdate();
-
-            foreach (KeyValuePair<string, string> template in templates)
+            try
             {
-                AddinExpress.MSO.ADXRibbonButton newButton = new AddinExpress.MSO.ADXRibbonButton(this.components);
+                // The old buttons are disposed one by one; the collection itself stays in use.
+                foreach (ADXRibbonControl oldButton in new List<ADXRibbonControl>(this.adxRibbonGallery1.Controls))
+                    oldButton.Dispose();
+                this.adxRibbonGallery1.Controls.Clear();
+                this.adxRibbonGallery1.Controls.BeginUpdate();
 
-                newButton.Caption = template.Value;
-                // loadTemplate strips this prefix back off the Id to recover the template key.
-                newButton.Id = "template_" + template.Key;
-                newButton.Ribbons = ADXRibbons.msrOutlookMailCompose;
+                foreach (KeyValuePair<string, string> template in templates)
+                {
+                    AddinExpress.MSO.ADXRibbonButton newButton = new AddinExpress.MSO.ADXRibbonButton(this.components);
 
-                newButton.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.loadTemplate);
+                    newButton.Caption = template.Value;
+                    // loadTemplate strips this prefix back off the Id to recover the template key.
+                    newButton.Id = "template_" + template.Key;
+                    newButton.Ribbons = ADXRibbons.msrOutlookMailCompose;
 
-                this.adxRibbonGallery1.Controls.Add(newButton);
+                    newButton.OnClick += new AddinExpress.MSO.ADXRibbonOnAction_EventHandler(this.loadTemplate);
+
+                    this.adxRibbonGallery1.Controls.Add(newButton);
+                }
+
+                this.adxRibbonGallery1.Controls.EndUpdate();
+
+                Breadcrumbs.addCrumb("finished populating templates");
             }
-
-            this.adxRibbonGallery1.Controls.EndUpdate();
-
-            Breadcrumbs.addCrumb("finished populating templates");
-            busy_populating = false;
+            finally
+            {
+                busy_populating = false;
+            }
             
 
         }

@@ -165,6 +165,9 @@ namespace Velrorex.Incoming_Email_tracking
                 Microsoft.Office.Interop.Outlook.AddressEntry userAddition = sender;
 
                 Microsoft.Office.Interop.Outlook.ExchangeUser exchUser = userAddition.GetExchangeUser();
+                // An entry that is no Exchange user, such as a distribution list, gives null here.
+                if (exchUser == null)
+                    return userAddition.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x39FE001E") as string;
                 return exchUser.PrimarySmtpAddress;
             }
             else

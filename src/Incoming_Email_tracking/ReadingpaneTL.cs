@@ -399,7 +399,9 @@ namespace Velrorex.Incoming_Email_tracking
                 }
             }
             catch (Exception e){
-                return;
+                // The caller reports the failure; the loading label is cleared first.
+                doneLoading();
+                throw;
             }
             Velrorex_helper_classes.Breadcrumbs.addCrumb("response handled");
         }
@@ -514,6 +516,7 @@ namespace Velrorex.Incoming_Email_tracking
                 
                 System.Security.Cryptography.SHA256 hash = new System.Security.Cryptography.SHA256CryptoServiceProvider();
                 byte[] hashText = hash.ComputeHash(byteContents);
+                hash.Dispose();
                 
                 //32Byte hashText separate
                 //hashCodeStart = 0~7  8Byte

@@ -139,9 +139,9 @@ namespace Velrorex.Velrorex_helper_classes
                 {
 
                 }
-                // This is reached with an empty string only when no recipient contributed an
-                // address or a separator.
-                if (full_to == "")
+                // With the separators trimmed, this is empty when no recipient contributed an
+                // address.
+                if (full_to.Trim(';') == "")
                 {
                     System.Windows.Forms.MessageBox.Show("Error getting recipients.");
                     return;
@@ -222,7 +222,7 @@ namespace Velrorex.Velrorex_helper_classes
 
                         }
                         // Only if the user agreed is the same email posted again with
-                        // force_create_new set to "1". Errors from that post are ignored and
+                        // force_create_new set to "1". If that post fails, the user is told and
                         // sending continues.
                         if (askCreateNew.result_force_tracking)
                         {
@@ -237,7 +237,7 @@ namespace Velrorex.Velrorex_helper_classes
                                 TLHttp.post("client-api/trackGmailEmail.php", post_data_2);
                             } catch(Exception exc)
                             {
-
+                                System.Windows.Forms.MessageBox.Show(LanguageManager.get("tracking_not_saved"));
                             }
                         }
                     }
@@ -260,7 +260,7 @@ namespace Velrorex.Velrorex_helper_classes
                         }
                         catch (Exception exc)
                         {
-
+                            System.Windows.Forms.MessageBox.Show(LanguageManager.get("tracking_not_saved"));
                         }
                     } else
                     {

@@ -68,6 +68,7 @@ namespace Velrorex.Velrorex_helper_classes
                 if (response.StatusCode == HttpStatusCode.Unauthorized || response.StatusCode == HttpStatusCode.Forbidden)
                 {
                     response.Dispose();
+                    content.Dispose();
                     // Try to login again, retry request
                     var relogin = false;
                     try
@@ -76,7 +77,7 @@ namespace Velrorex.Velrorex_helper_classes
                     }
                     catch (Exception exc)
                     {
-                        throw new Exception("You are not connected to the internet.");
+                        throw new Exception("You are not connected to the internet.", exc);
                     }
                     if (!relogin)
                     {
@@ -102,6 +103,8 @@ namespace Velrorex.Velrorex_helper_classes
                             
                             // The retried response body is returned whatever its status code.
                             var results2 = response2.Content.ReadAsStringAsync().Result;
+                            response2.Dispose();
+                            content2.Dispose();
                             return results2;
                         }
                         catch (Exception exc)
@@ -115,6 +118,8 @@ namespace Velrorex.Velrorex_helper_classes
                 try
                 {
                     var results = response.Content.ReadAsStringAsync().Result;
+                    response.Dispose();
+                    content.Dispose();
                     return results;
                 }
                 catch (Exception exc)
@@ -122,11 +127,15 @@ namespace Velrorex.Velrorex_helper_classes
                     throw new Exception("Request went wrong.");
                 }
             }
+            catch (NotLoggedInException)
+            {
+                throw;
+            }
             catch (Exception exc)
             {
-                // Any exception from this block, including those thrown above, reaches the caller
-                // with this message.
-                throw new Exception("You are not connected to the internet.");
+                // Any other exception from this block, including those thrown above, reaches the
+                // caller with this message and the exception as its cause.
+                throw new Exception("You are not connected to the internet.", exc);
             }
 
         }

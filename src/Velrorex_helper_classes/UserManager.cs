@@ -57,13 +57,13 @@ namespace Velrorex.Velrorex_helper_classes
             string resultObj = "";
             try
             {
-                // Every exception from the request becomes a generic "not connected" exception, so
-                // callers cannot tell network failures from other faults.
+                // Every exception from the request becomes a generic "not connected" exception,
+                // which keeps the real fault as its inner exception.
                 resultObj = TLHttp.post("client-api/deviceLogin.php", pstParams);
             }
-            catch (Exception)
+            catch (Exception e)
             {
-                throw new Exception("You are not connected.");
+                throw new Exception("You are not connected.", e);
             }
 
             // Any response text containing "error", in any case, counts as rejected credentials.

@@ -104,13 +104,6 @@ namespace AddinExpress.MSO
         public void BeginUpdate() { }
 
         public void EndUpdate() { }
-
-        /// <summary>Disposes every control, which also removes it from its container.</summary>
-        public void Dispose()
-        {
-            foreach (ADXRibbonControl control in this.ToList())
-                control.Dispose();
-        }
     }
 
     public class ADXRibbonControl : ADXComponent, IRibbonControl

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Win32;
@@ -89,6 +90,8 @@ namespace Velrorex.Tests
 
             Assert.Contains("Authentication in Velrorex failed.", messages);
             Assert.False(UserManager.areCredentialsStored());
+            // A later request reaches its caller as the authentication failure, not as a network error.
+            Assert.Throws<NotLoggedInException>(() => TLHttp.post("client-api/getEmailTemplates.php", new List<KeyValuePair<string, string>>()));
         }
 
         [Fact]

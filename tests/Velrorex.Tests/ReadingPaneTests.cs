@@ -45,6 +45,15 @@ namespace Velrorex.Tests
             Assert.True(Shows("buttonTrack") && Shows("buttonTicket") && Shows("buttonTask"));
             Assert.False(Shows("buttonAddContact"));
             Assert.Equal(TLMailReadingPaneTop.ExpandedHeight, Pane.Height);
+
+            // Without the service, a failed action clears its loading label and a failed lookup is
+            // reported and leaves the panel compact.
+            server.Stop();
+            Click(Pane, "buttonTrack");
+            Assert.False(Shows("labelLoading"));
+            ShowInfo("Weekly newsletter");
+            Assert.Contains("Error fetching info from TLYou are not connected to the internet.", messages);
+            Assert.Equal(TLMailReadingPaneTop.CompactHeight, Pane.Height);
         }
 
         [Fact]

@@ -182,8 +182,8 @@ namespace Velrorex {
             try
             {
                 // The old buttons are disposed one by one; the collection itself stays in use.
-                foreach (ADXRibbonControl oldButton in new List<ADXRibbonControl>(this.adxRibbonGallery1.Controls))
-                    oldButton.Dispose();
+                for (int i = this.adxRibbonGallery1.Controls.Count - 1; i >= 0; i--)
+                    this.adxRibbonGallery1.Controls[i].Dispose();
                 this.adxRibbonGallery1.Controls.Clear();
                 this.adxRibbonGallery1.Controls.BeginUpdate();
 

@@ -118,7 +118,7 @@ namespace Velrorex {
         /// </summary>
         private void onOutlookStart(object sender, EventArgs e)
         {
-            Version = Convert.ToString(OutlookApp.Version);
+            Version = OutlookApp.Version;
             isOutlook2010OrOlrder = int.Parse(Version.Split('.')[0]) <= 14;
 
             if (!unhandled_exceptions_hooked)

@@ -26,11 +26,8 @@ namespace Velrorex.Incoming_Email_tracking
                 throw new Exception("did not find any recipient for outgoing email.");
             }
 
-            int index = 0;
-
-            // Outlook collections are 1-based, so index 0 maps to item 1; only the first
-            // recipient's address is returned.
-            Microsoft.Office.Interop.Outlook.Recipient recip = (Microsoft.Office.Interop.Outlook.Recipient)mail.Recipients[index + 1];
+            // Outlook collections are 1-based; only the first recipient's address is returned.
+            Microsoft.Office.Interop.Outlook.Recipient recip = oRecips[1];
             Microsoft.Office.Interop.Outlook.PropertyAccessor pa = recip.PropertyAccessor;
 
             // Reads the PR_SMTP_ADDRESS MAPI property, which holds the SMTP form even for Exchange
@@ -90,8 +87,7 @@ namespace Velrorex.Incoming_Email_tracking
             }
             else
             {
-                Microsoft.Office.Interop.Outlook.MailItem true_mail = (Microsoft.Office.Interop.Outlook.MailItem)mail;
-                email = GetSenderSMTPAddress2013andlater(true_mail);
+                email = GetSenderSMTPAddress2013andlater(mail);
             }
             return email;
         }
@@ -114,18 +110,16 @@ namespace Velrorex.Incoming_Email_tracking
             {
                 Microsoft.Office.Interop.Outlook.AddressEntry sender = mail.Sender;
 
-                Microsoft.Office.Interop.Outlook.AddressEntry userAddition = sender;
-
-                if (userAddition == null)
+                if (sender == null)
                 {
                     throw new Exception("Could not get email address");
                 }
 
                 // Only ExchangeUsers have proper SMTP addresses:-
-                if ((userAddition.AddressEntryUserType == Microsoft.Office.Interop.Outlook.OlAddressEntryUserType.olExchangeUserAddressEntry || userAddition.AddressEntryUserType == Microsoft.Office.Interop.Outlook.OlAddressEntryUserType.olExchangeRemoteUserAddressEntry))
+                if ((sender.AddressEntryUserType == Microsoft.Office.Interop.Outlook.OlAddressEntryUserType.olExchangeUserAddressEntry || sender.AddressEntryUserType == Microsoft.Office.Interop.Outlook.OlAddressEntryUserType.olExchangeRemoteUserAddressEntry))
                 {
 
-                    Microsoft.Office.Interop.Outlook.ExchangeUser exchUser = userAddition.GetExchangeUser();
+                    Microsoft.Office.Interop.Outlook.ExchangeUser exchUser = sender.GetExchangeUser();
                     if (exchUser != null)
                     {
                         return exchUser.PrimarySmtpAddress;
@@ -140,7 +134,7 @@ namespace Velrorex.Incoming_Email_tracking
                 {
                     // Non-Exchange entries still may expose PR_SMTP_ADDRESS; the as-cast gives
                     // null if the property is not a string.
-                    return userAddition.PropertyAccessor.GetProperty(PR_SMTP_ADDRESS) as string;
+                    return sender.PropertyAccessor.GetProperty(PR_SMTP_ADDRESS) as string;
                 }
             }
             else
@@ -161,13 +155,10 @@ namespace Velrorex.Incoming_Email_tracking
             {
                 Microsoft.Office.Interop.Outlook.AddressEntry sender = (Microsoft.Office.Interop.Outlook.AddressEntry)GetProperty(mail, "Sender");
 
-
-                Microsoft.Office.Interop.Outlook.AddressEntry userAddition = sender;
-
-                Microsoft.Office.Interop.Outlook.ExchangeUser exchUser = userAddition.GetExchangeUser();
+                Microsoft.Office.Interop.Outlook.ExchangeUser exchUser = sender.GetExchangeUser();
                 // An entry that is no Exchange user, such as a distribution list, gives null here.
                 if (exchUser == null)
-                    return userAddition.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x39FE001E") as string;
+                    return sender.PropertyAccessor.GetProperty("http://schemas.microsoft.com/mapi/proptag/0x39FE001E") as string;
                 return exchUser.PrimarySmtpAddress;
             }
             else

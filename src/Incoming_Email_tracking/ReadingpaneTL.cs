@@ -67,10 +67,8 @@ namespace Velrorex.Incoming_Email_tracking
             {
                 current_action_counter = 0;
             }
-            var myMail2 = mail;
-            var m = current_action_counter;
             try{
-                doActionInteral(myMail2, action, explorer, m, is_outgoing_email);
+                doActionInteral(mail, action, explorer, current_action_counter, is_outgoing_email);
             }catch(Exception e)
             {
                 AddinModule.logTLerror(e);

@@ -111,7 +111,7 @@ namespace Velrorex.Velrorex_helper_classes
                         }
                         try
                         {
-                            var receip = ((Microsoft.Office.Interop.Outlook.Recipient)saved_mailitem.Recipients.Item(i + 1));
+                            var receip = saved_mailitem.Recipients.Item(i + 1);
                             Microsoft.Office.Interop.Outlook.PropertyAccessor accessor = receip.PropertyAccessor;
                             // ToString("X7") pads to at least seven hex digits. This eight-digit
                             // tag prints unchanged, giving ".../proptag/0x39FE001E".
@@ -125,7 +125,7 @@ namespace Velrorex.Velrorex_helper_classes
                             // If the SMTP property can't be read, the display name is used only
                             // when it looks like an address and is shorter than 60 characters.
                             // Otherwise the recipient is skipped.
-                            var name_prop = saved_mailitem.Recipients.Item(i + 1).Name.ToString();
+                            var name_prop = saved_mailitem.Recipients.Item(i + 1).Name;
                             if (name_prop.Contains("@") && name_prop.Length < 60)
                             {
                                 full_to += name_prop;

@@ -25,7 +25,7 @@ namespace Velrorex {
         /// <summary>
         /// Read by SenderAddressFinder to choose between the reflection path and the typed path.
         /// </summary>
-        public static bool isOutlook2010OrOlrder = false;
+        public static bool isOutlook2010OrOlder = false;
 
         static string Version = "";
 
@@ -119,7 +119,7 @@ namespace Velrorex {
         private void onOutlookStart(object sender, EventArgs e)
         {
             Version = OutlookApp.Version;
-            isOutlook2010OrOlrder = int.Parse(Version.Split('.')[0]) <= 14;
+            isOutlook2010OrOlder = int.Parse(Version.Split('.')[0]) <= 14;
 
             if (!unhandled_exceptions_hooked)
             {

@@ -81,7 +81,7 @@ namespace Velrorex.Incoming_Email_tracking
 
             // Older Outlook reads the item through late-bound reflection rather than the typed
             // interop members.
-            if (AddinModule.isOutlook2010OrOlrder)
+            if (AddinModule.isOutlook2010OrOlder)
             {
                 email = GetSenderSMTPAddress2010(mail);
             }

@@ -68,14 +68,14 @@ namespace Velrorex.Incoming_Email_tracking
                 current_action_counter = 0;
             }
             try{
-                doActionInteral(mail, action, explorer, current_action_counter, is_outgoing_email);
+                doActionInternal(mail, action, explorer, current_action_counter, is_outgoing_email);
             }catch(Exception e)
             {
                 AddinModule.logTLerror(e);
             }
         }
 
-        static void doActionInteral(Outlook.MailItem mail, String action, Outlook.Explorer explorer, int action_count, Boolean is_outgoing_email)
+        static void doActionInternal(Outlook.MailItem mail, String action, Outlook.Explorer explorer, int action_count, Boolean is_outgoing_email)
         {
             Velrorex_helper_classes.Breadcrumbs.addCrumb("exectuing action on separate thread: " + action);
 

@@ -157,7 +157,7 @@ namespace Velrorex.Tests
             File.WriteAllText(Path.Combine(Folder, "mailbox-" + version + ".json"), File.ReadAllText(Path.Combine(Folder, "mailbox.json")).Replace("16.0.0.0", version));
             Start("mailbox-" + version + ".json");
             LogIn("anna", "anna-pass", "");
-            Assert.Equal(version == "14.0.0.0", AddinModule.isOutlook2010OrOlrder);
+            Assert.Equal(version == "14.0.0.0", AddinModule.isOutlook2010OrOlder);
 
             ShowInfo("Invoice 2026-118");
             Assert.Equal("Karel Dijkstra", Find(Pane, "linkLabelName").Text);
